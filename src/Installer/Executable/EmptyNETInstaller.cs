@@ -1,0 +1,14 @@
+namespace Installer.Executable
+{
+    public class EmptyNETInstaller : INETInstaller
+    {
+        public void EnsureNETIsInstalled()
+        {
+        }
+
+        public bool IsNETInstalled()
+        {
+            return true;
+        }
+    }
+}

@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Runtime.Serialization;
+
+namespace Pririnia.FileTransferService
+{
+
+    /// <summary>
+    /// Counts the bytes consumed through Read and ReadByte and raises ReadBytesCountChanged with
+    /// the running total after each call. Upload uses this to report progress while the service
+    /// reads the stream.
+    /// </summary>
+    public class ByteCountingStream : MemoryStream
+    {
+
+        private long bytesRead = 0;
+
+        public long BytesRead => bytesRead;
+
+        public event Action<long> ReadBytesCountChanged;
+
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            var bytesReadGeneric = base.Read(buffer, offset, count);
+            bytesRead += bytesReadGeneric;
+
+            ReadBytesCountChanged?.Invoke(bytesRead);
+
+            return bytesReadGeneric;
+        }
+
+        public override int ReadByte()
+        {
+            // The count goes up before the base read.
+            bytesRead += 1;
+
+            ReadBytesCountChanged?.Invoke(bytesRead);
+
+            return base.ReadByte();
+        }
+
+    }
+   
+    #region Exceptions
+
+    public class FileTransferException : Exception
+    {
+        public FileTransferException()
+        {
+        }
+
+        public FileTransferException(string message)
+            : base(message)
+        {
+        }
+
+        public FileTransferException(string message, Exception innerException)
+            : base(message, innerException)
+        {
+        }
+
+        protected FileTransferException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+        }
+    }
+
+    #endregion
+}
