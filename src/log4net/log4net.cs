@@ -1,3 +1,5 @@
+extern alias l4n;
+
 namespace log4net
 {
 	#region Imports
@@ -53,8 +55,8 @@ namespace log4net
 		static GlobalContext() 
 		{
 			// Static field initializers run before this body, wherever they appear in the class,
-			// so s_properties already exists here. The host name is set once, on first use of the
-			// class.
+			// so s_properties already holds the package's global properties here. The host name is
+			// set once, on first use of the class.
 			s_properties["log4net:HostName"] = SystemInfo.HostName;
 		}
 		#endregion
@@ -79,7 +81,10 @@ namespace log4net
 
 		#region Member Variables
 
-		private static readonly GlobalContextProperties s_properties = new GlobalContextProperties();
+		/// <summary>
+		/// The log4net package's own global properties, so that its logging sees what is set here.
+		/// </summary>
+		private static readonly GlobalContextProperties s_properties = l4n::log4net.GlobalContext.Properties;
 
 		#endregion Member Variables
 	}
@@ -88,6 +93,8 @@ namespace log4net
 
 namespace log4net
 {
+    using log4net.Util;
+
     #region Logical Thread Context
     /// <summary>
     /// The LogicalThreadContext properties override the <see cref="ThreadContextProperties">ThreadContext</see> and <see cref="GlobalContext">GlobalContext</see> 
@@ -109,12 +116,12 @@ namespace log4net
     /// </remarks>
     public sealed class LogicalThreadContext
     {
-        private static readonly LogicalThreadContextProperties s_properties = new LogicalThreadContextProperties();
         /// <summary>
-        /// Must stay below s_properties. Static initializers run in text order, and the stacks are
-        /// built over the properties object, which would otherwise still be null.
+        /// The log4net package's own logical thread properties and stacks, so that its logging sees
+        /// what is set here.
         /// </summary>
-        private static readonly LogicalThreadContextStacks s_stacks = new LogicalThreadContextStacks(s_properties);
+        private static readonly LogicalThreadContextProperties s_properties = l4n::log4net.LogicalThreadContext.Properties;
+        private static readonly LogicalThreadContextStacks s_stacks = l4n::log4net.LogicalThreadContext.Stacks;
 
         private LogicalThreadContext() { }
 
@@ -143,6 +150,8 @@ namespace log4net
 
 namespace log4net
 {
+    using log4net.Util;
+
     /// <summary>
 	/// Implementation of Mapped Diagnostic Contexts.
 	/// </summary>
@@ -239,6 +248,8 @@ namespace log4net
 
 namespace log4net
 {
+    using log4net.Util;
+
     #region ThreadContext
 
     /// <summary>
@@ -267,12 +278,12 @@ namespace log4net
     /// </remarks>
     public sealed class ThreadContext
     {
-        private static readonly ThreadContextProperties s_properties = new ThreadContextProperties();
         /// <summary>
-        /// Must stay below s_properties, because text-ordered static initialization would otherwise
-        /// pass null to the stacks.
+        /// The log4net package's own thread properties and stacks, so that its logging sees what is
+        /// set here.
         /// </summary>
-        private static readonly ThreadContextStacks s_stacks = new ThreadContextStacks(s_properties);
+        private static readonly ThreadContextProperties s_properties = l4n::log4net.ThreadContext.Properties;
+        private static readonly ThreadContextStacks s_stacks = l4n::log4net.ThreadContext.Stacks;
 
         private ThreadContext() { }
 

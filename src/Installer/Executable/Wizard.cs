@@ -1,8 +1,5 @@
-using Installer.Domain;
-using Installer.Domain.Msi;
 using Installer.Executable.Controls;
 using Installer.Executable.Properties;
-using Installer.Executable.Services;
 using Installer.Settings;
 using log4net;
 using log4net.Appender;

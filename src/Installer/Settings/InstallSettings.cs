@@ -18,7 +18,7 @@ namespace Installer.Settings
 
         public string CompanyName => "Vzorová organizace s.r.o.";
 
-        public string ConfigurationService => "config.example";
+        public string ConfigurationService => "https://localhost:44321/Configuration.svc";
 
         public string DefaultInstallPath => "CYGNUS2";
 

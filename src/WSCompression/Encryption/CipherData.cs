@@ -50,7 +50,7 @@ namespace WSCompression.Encryption
         /// <param name="elementName">Local name of serialized element.</param>
         /// <param name="nameSpace">Namespace of serialized element.</param>
         public CipherData(KeySize keySize, CipherMode mode, byte[] rawData,
-            string elementPrefix = "en", string elementName = "CipherData", string nameSpace = "http://www.vendor.example/encryption")
+            string elementPrefix = "en", string elementName = "CipherData", string nameSpace = EncryptionConstants.NamespaceURI)
         {
             // Bytes that are not valid UTF-8 decode with replacement characters, so Content may
             // not round-trip; RawData is what gets encrypted. A null array throws
@@ -74,7 +74,7 @@ namespace WSCompression.Encryption
         /// <param name="elementName">Local name of serialized element.</param>
         /// <param name="nameSpace">Namespace of serialized element.</param>
         public CipherData(KeySize keySize, CipherMode mode, string content,
-            string elementPrefix = "en", string elementName = "CipherData", string nameSpace = "http://www.vendor.example/encryption")
+            string elementPrefix = "en", string elementName = "CipherData", string nameSpace = EncryptionConstants.NamespaceURI)
         {
             Content = content;
             // RawData is always the UTF-8 bytes of Content; a null string throws here.
@@ -92,7 +92,7 @@ namespace WSCompression.Encryption
         /// <param name="elementPrefix">Prefix used in serialized form.</param>
         /// <param name="elementName">Local name of serialized element.</param>
         /// <param name="nameSpace">Namespace of serialized element.</param>
-        public CipherData(string elementPrefix = "en", string elementName = "CipherData", string nameSpace = "http://www.vendor.example/encryption") : this(KeySize.Unknown, CipherMode.CBC, string.Empty, elementPrefix, elementName, nameSpace) { }
+        public CipherData(string elementPrefix = "en", string elementName = "CipherData", string nameSpace = EncryptionConstants.NamespaceURI) : this(KeySize.Unknown, CipherMode.CBC, string.Empty, elementPrefix, elementName, nameSpace) { }
 
         /// <summary>
         /// Serializes instance to XML stream.
@@ -191,7 +191,7 @@ namespace WSCompression.Encryption
 
             // check if no or wrong element was provided
             if ("CipherData".Equals(reader.LocalName))
-                return "http://www.vendor.example/encryption".Equals(reader.NamespaceURI);
+                return EncryptionConstants.NamespaceURI.Equals(reader.NamespaceURI);
 
             return false;
         }

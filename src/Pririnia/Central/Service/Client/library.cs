@@ -435,12 +435,12 @@ namespace Pririnia.FileTransferService.Data {
     /// <summary>
     /// Výčet neočekávaných chyb při transferu souborů.
     /// </summary>
-    public enum ProblemType {
+    public enum FileTransferFaultType {
         
         /// <summary>
         /// Pokus o stažení souboru, který neexistuje.
         /// </summary>
-        FileNotExist,
+        FileNotFound,
         
         /// <summary>
         /// Při upload souboru došlo k některé z chyb zachycených v systému.
