@@ -35,7 +35,10 @@ namespace WSCompression
             if (message == null || message.IsEmpty || message.IsFault)
                 return;
 
-            var body = Encoding.UTF8.GetBytes(message.GetReaderAtBodyContents().ReadOuterXml());
+            // Mono hands the body reader of a message it created before its first node.
+            var reader = message.GetReaderAtBodyContents();
+            reader.MoveToContent();
+            var body = Encoding.UTF8.GetBytes(reader.ReadOuterXml());
             var output = new MemoryStream();
             using (var stream = CreateStream(Mode, output, IO.CompressionMode.Compress))
                 stream.Write(body, 0, body.Length);

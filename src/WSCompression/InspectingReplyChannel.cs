@@ -14,7 +14,8 @@ namespace WSCompression
         }
 
         /// <summary>
-        /// A request the inspector refuses with a FaultException is answered with that fault and
+        /// A request the inspector refuses (a FaultException, or any other exception, which on Mono
+        /// would end the service process from the listener thread) is answered with a fault and
         /// handed up as null, as if nothing was received.
         /// </summary>
         RequestContext Wrap(RequestContext context)
@@ -27,9 +28,10 @@ namespace WSCompression
             {
                 OnReceive(ref message);
             }
-            catch (FaultException e)
+            catch (Exception e)
             {
-                context.Reply(Message.CreateMessage(message.Version, e.CreateMessageFault(), e.Action));
+                var fault = e as FaultException ?? new FaultException(e.Message, new FaultCode("Receiver"));
+                context.Reply(Message.CreateMessage(message.Version, fault.CreateMessageFault(), fault.Action));
                 context.Close();
                 return null;
             }

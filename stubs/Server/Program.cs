@@ -17,8 +17,7 @@ string Arg(string name, string fallback)
 var filesDir = Path.GetFullPath(Arg("--files", Path.Combine(AppContext.BaseDirectory, "files")));
 var data = XElement.Load(Arg("--data", Path.Combine(AppContext.BaseDirectory, "configuration.xml")));
 var certDir = Arg("--certdir", AppContext.BaseDirectory);
-var httpsPort = int.Parse(Arg("--https-port", "44321"));
-var httpPort = int.Parse(Arg("--http-port", "44322"));
+const int httpsPort = 44321, httpPort = 44322;
 Directory.CreateDirectory(filesDir);
 
 var builder = WebApplication.CreateSlimBuilder();
@@ -48,13 +47,6 @@ app.Lifetime.ApplicationStarted.Register(() => Console.WriteLine(
     $"Server listening on https://localhost:{httpsPort}/ and http://localhost:{httpPort}/ (files: {filesDir})"));
 app.Run();
 
-/// <summary>A failure that is answered with a SOAP fault carrying a FileTransferFault detail.</summary>
-class FaultException(string action, string type, string message) : Exception(message)
-{
-    public string Action { get; } = action;
-    public string Type { get; } = type;
-}
-
 /// <summary>Reads SOAP 1.1 requests (plain or MTOM) and writes replies in the same encoding.</summary>
 static class Soap
 {
@@ -80,7 +72,7 @@ static class Soap
 
     /// <summary>
     /// Calls the operation named by the body's first element and writes its result element (or a
-    /// fault) back, as multipart/related when the request was MTOM.
+    /// FileTransferFault FileNotFound fault) back, as multipart/related when the request was MTOM.
     /// </summary>
     public static async Task Reply(HttpContext c, XElement envelope, Func<XElement, object> answer)
     {
@@ -91,14 +83,14 @@ static class Soap
         {
             body = new XElement(Tempuri + (op + "Response"), answer(request));
         }
-        catch (FaultException f)
+        catch (FileNotFoundException f)
         {
             c.Response.StatusCode = 500;
             body = new XElement(Env + "Fault",
-                new XElement("faultcode", new XAttribute(XNamespace.Xmlns + "s", Env), "s:Client"),
+                new XElement("faultcode", "s:Client"),
                 new XElement("faultstring", f.Message),
                 new XElement("detail", new XElement(DataNs + "FileTransferFault",
-                    new XElement(DataNs + "Type", f.Type))));
+                    new XElement(DataNs + "Type", "FileNotFound"))));
         }
         var xml = new XElement(Env + "Envelope", new XAttribute(XNamespace.Xmlns + "s", Env),
             new XElement(Env + "Body", body)).ToString(SaveOptions.DisableFormatting);
@@ -168,8 +160,7 @@ class FileTransferService(string filesDir, byte[] body)
         }
         var path = Path.Combine(filesDir, P("ireSyncFilePath").Replace('\\', '/'));
         if (!File.Exists(path))
-            throw new FaultException($"http://tempuri.org/IFileTransferService/{op}FileTransferFaultFault",
-                "FileNotFound", "Soubor " + P("ireSyncFilePath") + " neexistuje.");
+            throw new FileNotFoundException("Soubor " + P("ireSyncFilePath") + " na serveru není.");
         var bytes = File.ReadAllBytes(path);
         var result = new XElement(Soap.Tempuri + (op + "Result"));
         switch (op)

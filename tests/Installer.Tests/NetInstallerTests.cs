@@ -21,6 +21,9 @@ namespace Installer.Tests
         [InlineData(null, false)]
         public void IsNETInstalled_NeedsAReleaseDWordOfAtLeast528040(object release, bool expected)
         {
+            // Restored afterwards: the values of an existing key, or else no trace of the keys made here.
+            var firstMissing = Enumerable.Range(1, 6).Select(n => string.Join(@"\", FullKey.Split('\\').Take(n)))
+                .FirstOrDefault(path => Registry.LocalMachine.OpenSubKey(path) == null);
             var saved = Registry.LocalMachine.OpenSubKey(FullKey);
             var values = saved?.GetValueNames().Select(n => (n, saved.GetValue(n), saved.GetValueKind(n))).ToArray();
             saved?.Close();
@@ -35,7 +38,7 @@ namespace Installer.Tests
             }
             finally
             {
-                Registry.LocalMachine.DeleteSubKeyTree(FullKey, false);
+                Registry.LocalMachine.DeleteSubKeyTree(firstMissing ?? FullKey, false);
                 if (values != null)
                     using (var key = Registry.LocalMachine.CreateSubKey(FullKey))
                         foreach (var (name, value, kind) in values)

@@ -21,7 +21,7 @@ namespace Installer.Tests
             {
                 using (var control = new ProgressReportControl())
                 {
-                    control.CreateControl();
+                    _ = control.Handle; // BeginInvoke needs the handle.
 
                     ((IProgressReport)control).Progress(bytesRead, totalBytes);
                     Application.DoEvents();

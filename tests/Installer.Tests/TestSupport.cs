@@ -55,11 +55,12 @@ namespace Installer.Tests
         }
 
         /// <summary>
-        /// Writes an executable /bin/sh script with the given body and returns its path.
+        /// Writes an executable /bin/sh script with the given body under /tmp/Installer.Tests and returns its path.
         /// </summary>
         public static string Script(string body)
         {
-            var path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".sh");
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "Installer.Tests")).FullName;
+            var path = Path.Combine(folder, Path.GetRandomFileName() + ".sh");
             File.WriteAllText(path, "#!/bin/sh\n" + body + "\n");
             Run("chmod", "+x " + path);
             return path;

@@ -253,7 +253,10 @@ namespace Pririnia.WSUtils
         {
             // A message body can be read only once. After this the original cannot be reused, so a
             // new message replaces it below.
-            var xml = XDocument.Parse(message.GetReaderAtBodyContents().ReadOuterXml());
+            // Mono hands the body reader of a message it created before its first node.
+            var reader = message.GetReaderAtBodyContents();
+            reader.MoveToContent();
+            var xml = XDocument.Parse(reader.ReadOuterXml());
             var skipLogAction = SkipAction(message.Headers.Action, onSend, SkipDebugLogActions);
             DebugLog?.Debug($"Data original:\n{(skipLogAction ? "Ignored action." : xml.ToString())}");
 

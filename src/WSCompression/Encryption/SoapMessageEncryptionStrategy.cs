@@ -53,7 +53,10 @@ namespace WSCompression.Encryption
                 OperationContext.Current.IncomingMessageHeaders.FindHeader(EncryptionConstants.Elements.NoEncryptReply, EncryptionConstants.NamespaceURI) != -1)
                 return message;
 
-            var messageBody = message.GetReaderAtBodyContents().ReadOuterXml();
+            // Mono hands the body reader of a message it created before its first node.
+            var reader = message.GetReaderAtBodyContents();
+            reader.MoveToContent();
+            var messageBody = reader.ReadOuterXml();
             var newMessageBody = new CipherData<T>(KeySize, CipherMode, messageBody, EncryptionConstants.Prefix, EncryptionConstants.Elements.CipherData, EncryptionConstants.NamespaceURI).GetXml();
             
             var newMessage = PrepareNewMessage(message, newMessageBody, AddCustomHeaders);

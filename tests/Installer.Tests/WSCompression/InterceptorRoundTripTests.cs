@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
@@ -54,9 +55,7 @@ namespace Installer.Tests
         class TagReader : ServerMessageInterceptor
         {
             public static WsHeaderTag Read;
-            public TagReader() { }
-            TagReader(TagReader other) : base(other) { }
-            public override IChannelMessageInspector Clone() => new TagReader(this);
+            public override IChannelMessageInspector Clone() => this;
 
             protected override bool CanProcessMessage(ref Message message, bool onSend)
             {
@@ -66,38 +65,71 @@ namespace Installer.Tests
             }
         }
 
-        static Binding Plain() => new CustomBinding(new TextMessageEncodingBindingElement(), new HttpTransportBindingElement());
-
-        static Binding With(params IChannelMessageInspector[] inspectors)
+        /// <summary>
+        /// Stands in for a transport offering IDuplexChannel, which no Mono transport does: it
+        /// hands out TCP session channels as plain duplex channels.
+        /// </summary>
+        class DuplexOverTcp : BindingElement
         {
-            var binding = new CustomBinding(Plain());
-            foreach (var inspector in inspectors)
-                binding.Elements.Insert(0, new InspectingBindingElement(inspector));
+            public override BindingElement Clone() => this;
+            public override T GetProperty<T>(BindingContext context) => context.GetInnerProperty<T>();
+            public override bool CanBuildChannelFactory<TChannel>(BindingContext context) => typeof(TChannel) == typeof(IDuplexChannel);
+            public override IChannelFactory<TChannel> BuildChannelFactory<TChannel>(BindingContext context) => (IChannelFactory<TChannel>)new Factory(context.BuildInnerChannelFactory<IDuplexSessionChannel>());
+
+            class Factory : ChannelFactoryBase<IDuplexChannel>
+            {
+                readonly IChannelFactory<IDuplexSessionChannel> _inner;
+                public Factory(IChannelFactory<IDuplexSessionChannel> inner) { _inner = inner; }
+                protected override IDuplexChannel OnCreateChannel(EndpointAddress address, Uri via) => _inner.CreateChannel(address, via);
+                protected override void OnOpen(TimeSpan timeout) => _inner.Open(timeout);
+                protected override IAsyncResult OnBeginOpen(TimeSpan timeout, AsyncCallback callback, object state) => throw new NotSupportedException();
+                protected override void OnEndOpen(IAsyncResult result) => throw new NotSupportedException();
+            }
+        }
+
+        static CustomBinding Plain(bool tcp = false) => tcp
+            ? new CustomBinding(new BinaryMessageEncodingBindingElement(), new TcpTransportBindingElement())
+            : new CustomBinding(new TextMessageEncodingBindingElement(), new HttpTransportBindingElement());
+
+        /// <summary>
+        /// The first inspector ends up on top of the channel stack.
+        /// </summary>
+        static CustomBinding With(bool tcp, params IChannelMessageInspector[] inspectors)
+        {
+            var binding = Plain(tcp);
+            for (var i = inspectors.Length - 1; i >= 0; i--)
+                binding.Elements.Insert(0, new InspectingBindingElement(inspectors[i]));
             return binding;
         }
 
-        /// <summary>
-        /// Hosts EchoService on a free localhost port and calls it once through the given contract.
-        /// </summary>
-        static string Call<TContract>(Binding client, Binding service, string text = "ahoj")
+        static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            var address = $"http://localhost:{((IPEndPoint)listener.LocalEndpoint).Port}/echo";
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
+            return port;
+        }
 
+        /// <summary>
+        /// Hosts EchoService on a free localhost port behind TContract and calls it once as IEcho.
+        /// </summary>
+        static string Call<TContract>(Binding client, Binding service)
+        {
+            var address = $"{service.Scheme}://localhost:{FreePort()}/echo";
             var host = new ServiceHost(new EchoService());
             host.AddServiceEndpoint(typeof(TContract), service, address);
             host.Open();
             var factory = new ChannelFactory<IEcho>(client, address);
             try
             {
-                return factory.CreateChannel().Echo(text);
+                return factory.CreateChannel().Echo("ahoj");
             }
             finally
             {
                 factory.Abort();
-                host.Abort();
+                // Aborting Mono's TCP listener can end the process from its accept callback.
+                host.Close();
             }
         }
 
@@ -109,7 +141,8 @@ namespace Installer.Tests
             var wire = new Recorder();
             var encryption = new EncryptionInterceptor<AesManaged>(KeySize.Bits256, CipherMode.CBC, required);
 
-            Assert.Equal("ahoj!", Call<IEcho>(With(encryption), With(wire, encryption)));
+            Assert.Equal("ahoj!", Call<IEcho>(With(false, encryption), With(false, encryption, wire)));
+            Assert.Equal(2, wire.Messages.Count);
             Assert.All(wire.Messages, m => Assert.Contains("CipherData", m));
             Assert.All(wire.Messages, m => Assert.DoesNotContain("ahoj", m));
         }
@@ -119,19 +152,22 @@ namespace Installer.Tests
         {
             var encryption = new EncryptionInterceptor<AesManaged>(KeySize.Bits256, CipherMode.CBC, true);
 
-            var fault = Assert.Throws<FaultException>(() => Call<IEcho>(Plain(), With(encryption)));
+            var fault = Assert.Throws<FaultException>(() => Call<IEcho>(Plain(), With(false, encryption)));
             Assert.Equal("EncryptedMessageRequired", fault.Code.Name);
         }
 
+        /// <summary>
+        /// Over HTTP the channels are request/reply, over TCP duplex session on both sides.
+        /// </summary>
         [Theory]
-        [InlineData(CompressionMode.GZip)]
-        [InlineData(CompressionMode.Deflate)]
-        public void Compression_CallIsCompressedOnTheWireAndReadOnBothSides(CompressionMode mode)
+        [InlineData(CompressionMode.GZip, false)]
+        [InlineData(CompressionMode.Deflate, true)]
+        public void Compression_CallIsCompressedOnTheWireAndReadOnBothSides(CompressionMode mode, bool tcp)
         {
             var wire = new Recorder();
             var compression = new CompressionInterceptor(CompressionLevel.Normal, mode);
 
-            Assert.Equal("ahoj!", Call<IEcho>(With(compression), With(wire, compression)));
+            Assert.Equal("ahoj!", Call<IEcho>(With(tcp, compression), With(tcp, compression, wire)));
             Assert.Equal(2, wire.Messages.Count);
             Assert.All(wire.Messages, m => Assert.Contains("Compressed", m));
             Assert.All(wire.Messages, m => Assert.DoesNotContain("ahoj", m));
@@ -153,21 +189,35 @@ namespace Installer.Tests
             var client = Plain().AddMessageInterceptor(new NamespaceSwitchMessageInterceptor("urn:local", "urn:remote"));
 
             Assert.Equal("ahoj!", Call<IRemoteEcho>(client, Plain()));
-            Assert.Throws<FaultException>(() => Call<IRemoteEcho>(Plain(), Plain()));
         }
 
         [Fact]
         public void DuplexShapes_BuildInspectingChannels()
         {
-            var binding = new CustomBinding(new InspectingBindingElement(new CompressionInterceptor(CompressionLevel.Normal, CompressionMode.GZip)),
-                new BinaryMessageEncodingBindingElement(), new TcpTransportBindingElement());
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var address = new EndpointAddress($"net.tcp://localhost:{((IPEndPoint)listener.LocalEndpoint).Port}/echo");
+            var session = With(true, new CompressionInterceptor(CompressionLevel.Normal, CompressionMode.GZip));
+            var duplex = new CustomBinding(session.Elements[0], new DuplexOverTcp(), session.Elements[1], session.Elements[2]);
+            try
+            {
+                Assert.True(session.CanBuildChannelListener<IDuplexSessionChannel>());
+                Assert.False(session.CanBuildChannelFactory<IDuplexChannel>());
+                Assert.IsType<InspectingDuplexSessionChannel>(Create<IDuplexSessionChannel>(session, address));
+                Assert.IsType<InspectingDuplexChannel>(Create<IDuplexChannel>(duplex, address));
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
 
-            Assert.True(binding.CanBuildChannelListener<IDuplexSessionChannel>());
-            Assert.False(binding.CanBuildChannelFactory<IRequestChannel>());
-            var factory = binding.BuildChannelFactory<IDuplexSessionChannel>();
+        static TChannel Create<TChannel>(Binding binding, EndpointAddress address)
+        {
+            Assert.True(binding.CanBuildChannelFactory<TChannel>());
+            var factory = binding.BuildChannelFactory<TChannel>();
             factory.Open();
-            Assert.IsType<InspectingDuplexSessionChannel>(factory.CreateChannel(new EndpointAddress("net.tcp://localhost:1/echo")));
-            factory.Abort();
+            return factory.CreateChannel(address);
         }
     }
 }

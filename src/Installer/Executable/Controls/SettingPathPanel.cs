@@ -67,7 +67,7 @@ namespace Installer.Executable.Controls
         /// </summary>
         private void SettingPathPanel_VisibleChanged(object sender, EventArgs e)
         {
-            _txtInstallPath.Text = Model != null ? Model.InstallationPath : null;
+            _txtInstallPath.Text = Model != null ? Model.InstallationPath : string.Empty;
             _txtInstallPath.Enabled = Model != null && Model.CanEditInstallationPath;
         }
 

@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Installer.Executable;
+using Installer.Executable.Controls;
+using Installer.Settings;
+using Microsoft.Win32;
+using Xunit;
+using static Installer.Tests.TestSupport;
+
+namespace Installer.Tests
+{
+    /// <summary>
+    /// The installation through the real services and the stand-ins of stubs/services.sh (jobs 3 and 4).
+    /// </summary>
+    public class InstallEndToEndTests
+    {
+        private const string FullKey = @"SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full";
+        private readonly string _path = Path.Combine(Path.GetTempPath(), "Installer.Tests", Path.GetRandomFileName(), "CYGNUS");
+        private readonly Report _net = new Report();
+        private readonly Report _package = new Report();
+
+        [Fact]
+        public void ExecuteInstall_InstallsNet_DownloadsAndRunsThePackage()
+        {
+            string launcher = null;
+            WithNetRelease(null, () =>
+            {
+                launcher = new InstallController(new InstallServices(new Settings(), _net), _path, _package).ExecuteInstall();
+
+                Assert.Equal(528040, Registry.LocalMachine.OpenSubKey(FullKey).GetValue("Release"));
+            });
+
+            Assert.Equal(Path.Combine(_path, "Cygnus.exe"), launcher);
+            Assert.True(File.Exists(launcher));
+            Assert.Equal(new[] { "12345678", "https://localhost:44321/Configuration.svc", "Vzorová organizace s.r.o." },
+                File.ReadAllLines(Path.Combine(_path, "instance.txt")));
+            foreach (var report in new[] { _net, _package })
+            {
+                var (read, total) = report.Progress.Last();
+                Assert.True(read == total && total > 0, $"{read} / {total}");
+                Assert.Equal((1, 1), (report.Started, report.Finished));
+            }
+        }
+
+        [Fact]
+        public void ExecuteInstall_OfAnInstanceTheServiceDoesNotHold_StopsAtOnce()
+        {
+            var watch = Stopwatch.StartNew();
+
+            var exception = Assert.Throws<MessageException>(() =>
+                new InstallController(new InstallServices(new Settings { InstanceName = "87654321" }, _net), _path, _package).ExecuteInstall());
+
+            Assert.True(watch.ElapsedMilliseconds < 2000, watch.ElapsedMilliseconds + " ms");
+            Assert.StartsWith(Messages.AplikaceNeniNainstalovana.Split('{')[0], exception.Message);
+            Assert.Equal(0, _net.Started + _package.Started);
+            Assert.False(Directory.Exists(_path));
+        }
+
+        [Fact]
+        public void Wizard_InstallsIntoTheTypedPath()
+        {
+            // The real settings download .NET from outside, so it must count as installed.
+            WithNetRelease(528040, () =>
+            {
+                using (var wizard = new Wizard())
+                {
+                    wizard.Show();
+                    Field<WelcomePanel>(wizard, "_welcomePanel")._btnNext.PerformClick();
+                    var pathPanel = Field<SettingPathPanel>(wizard, "_settingPathPanel");
+                    Field<TextBox>(pathPanel, "_txtInstallPath").Text = _path;
+                    pathPanel._btnNext.PerformClick();
+                    var finish = Field<FinishPanel>(wizard, "_finishPanel");
+
+                    var boxes = Answer(DialogResult.OK, () =>
+                    {
+                        Field<ConfirmationPanel>(wizard, "_confirmationPanel")._btnNext.PerformClick();
+                        for (var watch = Stopwatch.StartNew(); !finish.Visible && watch.Elapsed.TotalSeconds < 60; Thread.Sleep(20))
+                            Application.DoEvents();
+                    });
+
+                    Assert.Empty(boxes);
+                    Assert.True(finish.Visible && finish.CanExecuteApp);
+                    Assert.Equal(100, Field<ProgressPanel>(wizard, "_progressPanel").ProductProgress.Progress);
+                    finish.ShoudExecuteApp = false;
+                    finish._btnNext.PerformClick();
+                    Assert.False(wizard.Visible);
+                }
+            });
+
+            Assert.True(File.Exists(Path.Combine(_path, "Cygnus.exe")));
+        }
+
+        /// <summary>
+        /// Runs the action with the .NET 4.8 key holding only the given Release DWord (none for null),
+        /// then restores the key's values, or removes the keys made here.
+        /// </summary>
+        private static void WithNetRelease(int? release, Action action)
+        {
+            var firstMissing = Enumerable.Range(1, 6).Select(n => string.Join(@"\", FullKey.Split('\\').Take(n)))
+                .FirstOrDefault(path => Registry.LocalMachine.OpenSubKey(path) == null);
+            var saved = Registry.LocalMachine.OpenSubKey(FullKey);
+            var values = saved?.GetValueNames().Select(n => (n, saved.GetValue(n), saved.GetValueKind(n))).ToArray();
+            saved?.Close();
+            try
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(FullKey, false);
+                if (release != null)
+                    using (var key = Registry.LocalMachine.CreateSubKey(FullKey))
+                        key.SetValue("Release", release.Value, RegistryValueKind.DWord);
+                action();
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(firstMissing ?? FullKey, false);
+                if (values != null)
+                    using (var key = Registry.LocalMachine.CreateSubKey(FullKey))
+                        foreach (var (name, value, kind) in values)
+                            key.SetValue(name, value, kind);
+            }
+        }
+
+        /// <summary>
+        /// The sample settings, with the stand-in .NET installer and a settable instance.
+        /// </summary>
+        private class Settings : InstallSettings, IInstallSettings
+        {
+            public new string InstanceName { get; set; } = "12345678";
+            public new string NETDownloadPath => "http://localhost:44322/NET48installer.exe";
+        }
+
+        private class Report : IProgressReport
+        {
+            public readonly List<(long, long)> Progress = new List<(long, long)>();
+            public int Started, Finished;
+
+            void IProgressReport.Started() => Started++;
+            void IProgressReport.Progress(long bytesRead, long totalBytes) { lock (Progress) Progress.Add((bytesRead, totalBytes)); }
+            void IProgressReport.Finished() => Finished++;
+        }
+    }
+}
