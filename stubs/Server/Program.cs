@@ -95,17 +95,16 @@ static class Soap
         var xml = new XElement(Env + "Envelope", new XAttribute(XNamespace.Xmlns + "s", Env),
             new XElement(Env + "Body", body)).ToString(SaveOptions.DisableFormatting);
         var mtom = c.Request.ContentType?.Contains("multipart/related") == true;
-        if (!mtom)
-        {
-            c.Response.ContentType = "text/xml; charset=utf-8";
-            await c.Response.WriteAsync(xml);
-            return;
-        }
         var boundary = "uuid:" + Guid.NewGuid();
-        c.Response.ContentType = $"multipart/related; type=\"application/xop+xml\"; start=\"<http://tempuri.org/0>\"; boundary=\"{boundary}\"; start-info=\"text/xml\"";
-        await c.Response.WriteAsync($"--{boundary}\r\nContent-ID: <http://tempuri.org/0>\r\n" +
+        c.Response.ContentType = mtom
+            ? $"multipart/related; type=\"application/xop+xml\"; start=\"<http://tempuri.org/0>\"; boundary=\"{boundary}\"; start-info=\"text/xml\""
+            : "text/xml; charset=utf-8";
+        var reply = Encoding.UTF8.GetBytes(!mtom ? xml : $"--{boundary}\r\nContent-ID: <http://tempuri.org/0>\r\n" +
             "Content-Transfer-Encoding: 8bit\r\nContent-Type: application/xop+xml;charset=utf-8;type=\"text/xml\"\r\n\r\n" +
             $"{xml}\r\n--{boundary}--\r\n");
+        // Sent whole with its length rather than chunked.
+        c.Response.ContentLength = reply.Length;
+        await c.Response.Body.WriteAsync(reply);
     }
 
     /// <summary>MD5 of the bytes as uppercase hex, as the client's FileUtils.GetHash.</summary>

@@ -19,7 +19,6 @@ namespace Installer.Tests
     /// </summary>
     public class InstallEndToEndTests
     {
-        private const string FullKey = @"SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full";
         private readonly string _path = Path.Combine(Path.GetTempPath(), "Installer.Tests", Path.GetRandomFileName(), "CYGNUS");
         private readonly Report _net = new Report();
         private readonly Report _package = new Report();
@@ -32,7 +31,7 @@ namespace Installer.Tests
             {
                 launcher = new InstallController(new InstallServices(new Settings(), _net), _path, _package).ExecuteInstall();
 
-                Assert.Equal(528040, Registry.LocalMachine.OpenSubKey(FullKey).GetValue("Release"));
+                Assert.Equal(528040, Registry.LocalMachine.OpenSubKey(NetFullKey).GetValue("Release"));
             });
 
             Assert.Equal(Path.Combine(_path, "Cygnus.exe"), launcher);
@@ -65,7 +64,7 @@ namespace Installer.Tests
         public void Wizard_InstallsIntoTheTypedPath()
         {
             // The real settings download .NET from outside, so it must count as installed.
-            WithNetRelease(528040, () =>
+            WithNetRelease(528040, () => OnUiThread(() =>
             {
                 using (var wizard = new Wizard())
                 {
@@ -90,38 +89,9 @@ namespace Installer.Tests
                     finish._btnNext.PerformClick();
                     Assert.False(wizard.Visible);
                 }
-            });
+            }));
 
             Assert.True(File.Exists(Path.Combine(_path, "Cygnus.exe")));
-        }
-
-        /// <summary>
-        /// Runs the action with the .NET 4.8 key holding only the given Release DWord (none for null),
-        /// then restores the key's values, or removes the keys made here.
-        /// </summary>
-        private static void WithNetRelease(int? release, Action action)
-        {
-            var firstMissing = Enumerable.Range(1, 6).Select(n => string.Join(@"\", FullKey.Split('\\').Take(n)))
-                .FirstOrDefault(path => Registry.LocalMachine.OpenSubKey(path) == null);
-            var saved = Registry.LocalMachine.OpenSubKey(FullKey);
-            var values = saved?.GetValueNames().Select(n => (n, saved.GetValue(n), saved.GetValueKind(n))).ToArray();
-            saved?.Close();
-            try
-            {
-                Registry.LocalMachine.DeleteSubKeyTree(FullKey, false);
-                if (release != null)
-                    using (var key = Registry.LocalMachine.CreateSubKey(FullKey))
-                        key.SetValue("Release", release.Value, RegistryValueKind.DWord);
-                action();
-            }
-            finally
-            {
-                Registry.LocalMachine.DeleteSubKeyTree(firstMissing ?? FullKey, false);
-                if (values != null)
-                    using (var key = Registry.LocalMachine.CreateSubKey(FullKey))
-                        foreach (var (name, value, kind) in values)
-                            key.SetValue(name, value, kind);
-            }
         }
 
         /// <summary>

@@ -15,24 +15,27 @@ namespace Installer.Tests
         [InlineData(0, 0, "0,0MB / 0,0MB (0%)", 0)]
         public void Progress_ShowsMegabytesAndPercentage_InTheCulturesFormat(long bytesRead, long totalBytes, string text, int percentage)
         {
-            var culture = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("cs-CZ");
-            try
+            OnUiThread(() =>
             {
-                using (var control = new ProgressReportControl())
+                var culture = Thread.CurrentThread.CurrentCulture;
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("cs-CZ");
+                try
                 {
-                    _ = control.Handle; // BeginInvoke needs the handle.
+                    using (var control = new ProgressReportControl())
+                    {
+                        _ = control.Handle; // BeginInvoke needs the handle.
 
-                    ((IProgressReport)control).Progress(bytesRead, totalBytes);
-                    Application.DoEvents();
+                        ((IProgressReport)control).Progress(bytesRead, totalBytes);
+                        Application.DoEvents();
 
-                    Assert.Equal((text, percentage), (Field<Label>(control, "_lblProgressInfo").Text, control.Progress));
+                        Assert.Equal((text, percentage), (Field<Label>(control, "_lblProgressInfo").Text, control.Progress));
+                    }
                 }
-            }
-            finally
-            {
-                Thread.CurrentThread.CurrentCulture = culture;
-            }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = culture;
+                }
+            });
         }
     }
 }

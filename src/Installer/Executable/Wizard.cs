@@ -13,6 +13,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Security.AccessControl;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 
 namespace Installer.Executable
@@ -391,7 +392,9 @@ namespace Installer.Executable
 			// Returns on the first positive check and never sleeps after it.
 			for (int i = 0; i < 10; i++)
 			{
-				if (installService.InstanceInstalled())
+				// Mono's WCF client sometimes never completes a call made on a thread with the Windows
+				// Forms synchronization context, so the check runs on a pool thread while this one waits.
+				if (Task.Run(() => installService.InstanceInstalled()).GetAwaiter().GetResult())
 					return true;
 				System.Threading.Thread.Sleep(1000);
 			}
