@@ -63,8 +63,7 @@ namespace Installer.Tests
         [Fact]
         public void Wizard_InstallsIntoTheTypedPath()
         {
-            // The real settings download .NET from outside, so it must count as installed.
-            WithNetRelease(528040, () => OnUiThread(() =>
+            WithNetRelease(null, () => OnUiThread(() =>
             {
                 using (var wizard = new Wizard())
                 {
@@ -84,23 +83,24 @@ namespace Installer.Tests
 
                     Assert.Empty(boxes);
                     Assert.True(finish.Visible && finish.CanExecuteApp);
-                    Assert.Equal(100, Field<ProgressPanel>(wizard, "_progressPanel").ProductProgress.Progress);
+                    var progress = Field<ProgressPanel>(wizard, "_progressPanel");
+                    Assert.Equal((100, 100), (progress.NetFrmProgress.Progress, progress.ProductProgress.Progress));
                     finish.ShoudExecuteApp = false;
                     finish._btnNext.PerformClick();
                     Assert.False(wizard.Visible);
                 }
+                Assert.Equal(528040, Registry.LocalMachine.OpenSubKey(NetFullKey).GetValue("Release"));
             }));
 
             Assert.True(File.Exists(Path.Combine(_path, "Cygnus.exe")));
         }
 
         /// <summary>
-        /// The sample settings, with the stand-in .NET installer and a settable instance.
+        /// The sample settings, with a settable instance.
         /// </summary>
         private class Settings : InstallSettings, IInstallSettings
         {
             public new string InstanceName { get; set; } = "12345678";
-            public new string NETDownloadPath => "http://localhost:44322/NET48installer.exe";
         }
 
         private class Report : IProgressReport

@@ -26,7 +26,7 @@ namespace Installer.Settings
 
         public bool IsRunningAsDebug => false;
 
-        public string NETDownloadPath => "https://go.microsoft.com/fwlink/?LinkId=2085155";
+        public string NETDownloadPath => "http://localhost:44322/NET48installer.exe";
 
         public string NETVersion => "48";
 
