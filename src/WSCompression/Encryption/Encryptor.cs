@@ -69,7 +69,10 @@ namespace WSCompression.Encryption
                         using (var streamDecrypt = new CryptoStream(streamModel, transform, CryptoStreamMode.Read))
                         {
                             var result = new byte[cipher.EncryptedData.Length];
-                            var bytesRead = streamDecrypt.Read(result, 0, cipher.EncryptedData.Length);
+                            var bytesRead = 0;
+                            int read;
+                            while ((read = streamDecrypt.Read(result, bytesRead, result.Length - bytesRead)) > 0)
+                                bytesRead += read;
                             symmetricModel.Clear();
                             var decrypted = new byte[bytesRead];
                             Array.Copy(result, decrypted, bytesRead);

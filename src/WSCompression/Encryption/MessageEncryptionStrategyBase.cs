@@ -58,7 +58,7 @@ namespace WSCompression.Encryption
         /// <returns>New message.</returns>
         protected Message PrepareNewMessage(Message originalMessage, string newBody, Action<Message> finalAction)
         {
-            var reader = new XmlTextReader(new System.IO.StringReader(newBody));
+            var reader = new XmlTextReader(new System.IO.StringReader(newBody)) { DtdProcessing = DtdProcessing.Prohibit };
             var newMessage = Message.CreateMessage(originalMessage.Version, null, reader);
             newMessage.Headers.CopyHeadersFrom(originalMessage);
             newMessage.Properties.CopyProperties(originalMessage.Properties);
