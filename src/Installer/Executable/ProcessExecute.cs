@@ -19,7 +19,7 @@ namespace Installer.Executable
             info.ErrorDialog = false;
             info.RedirectStandardOutput = true;
             info.RedirectStandardError = true;
-            Process p = Process.Start(info);
+            using Process p = Process.Start(info);
             var errorTask = p.StandardError.ReadToEndAsync();
             _stdout = p.StandardOutput.ReadToEnd();
             _errout = errorTask.Result;

@@ -22,7 +22,7 @@ namespace Installer.Executable.Utilities
       public delegate void ProgressCallback(Int64 bytesRead, Int64 totalBytes);
       /// <summary>
       /// error is null on normal completion and holds the WebException when getting the response
-      /// fails.
+      /// fails, or the exception of a failed read of the body.
       /// </summary>
       public delegate void FinishedCallback(Exception error);
 
@@ -103,25 +103,35 @@ namespace Installer.Executable.Utilities
       {
          var myRequestState = (RequestState)asyncResult.AsyncState;
          Stream responseStream = myRequestState.ResponseStream;
-         // EndRead returning 0 marks the end of the response body.
-         int bytesRead = responseStream.EndRead(asyncResult);
-
-         if (bytesRead > 0)
+         try
          {
-            myRequestState.WriteStream.Write(myRequestState.ReadBuffer, 0, bytesRead);
+            // EndRead returning 0 marks the end of the response body.
+            int bytesRead = responseStream.EndRead(asyncResult);
 
-            // progressCallback method call
-            myRequestState.ProgressCallback(myRequestState.WriteStream.Position, myRequestState.Response.ContentLength);
+            if (bytesRead > 0)
+            {
+               myRequestState.WriteStream.Write(myRequestState.ReadBuffer, 0, bytesRead);
 
-            // then continue reading the stream asynchronously
-            IAsyncResult fooRes = responseStream.BeginRead(myRequestState.ReadBuffer, 0, myRequestState.BufferSize, ReadCallBack, myRequestState);
+               // progressCallback method call
+               myRequestState.ProgressCallback(myRequestState.WriteStream.Position, myRequestState.Response.ContentLength);
+
+               // then continue reading the stream asynchronously
+               IAsyncResult fooRes = responseStream.BeginRead(myRequestState.ReadBuffer, 0, myRequestState.BufferSize, ReadCallBack, myRequestState);
+            }
+            else
+            {
+               // Only the response stream is closed; the write stream stays open and remains the
+               // caller's to dispose.
+               responseStream.Close();
+               myRequestState.FinishedCallback(null);
+            }
          }
-         else
+         catch (Exception e)
          {
-            // Only the response stream is closed; the write stream stays open and remains the
-            // caller's to dispose.
+            // A failed read (e.g. a dropped connection) also closes the response and ends the
+            // download with its error.
             responseStream.Close();
-            myRequestState.FinishedCallback(null);
+            myRequestState.FinishedCallback(e);
          }
       }
    }
