@@ -31,12 +31,14 @@ namespace Pririnia.FileTransferService
 
         public override int ReadByte()
         {
-            // The count goes up before the base read.
-            bytesRead += 1;
+            var value = base.ReadByte();
+            // At the end of the stream (-1) nothing was consumed, so the count stays.
+            if (value >= 0)
+                bytesRead += 1;
 
             ReadBytesCountChanged?.Invoke(bytesRead);
 
-            return base.ReadByte();
+            return value;
         }
 
     }

@@ -104,6 +104,7 @@ namespace Pririnia.FileTransferService
         {
             var retryCount = 0;
             var isSuccess = false;
+            _lastExceptionWhileDownloading = null;
             do
             {
                 try
@@ -219,6 +220,7 @@ namespace Pririnia.FileTransferService
         /// </summary>
         public void DownloadInChunks(string remoteFilePath, string fullDownloadPath)
         {
+            _lastExceptionWhileDownloading = null;
             var filesSize = ServiceClient.GetFileSize(remoteFilePath);
             var isSaveAndChecked = false;
             var stopAndPreserveData = false;

@@ -226,7 +226,7 @@ namespace Pririnia.WSUtils
 
         public void OnReceive(ref Message message)
         {
-            DebugLog?.Debug("OnReceive (action: " + message.Headers.Action.Split('/').Last() + ")");
+            DebugLog?.Debug("OnReceive (action: " + message.Headers.Action?.Split('/').Last() + ")");
             OnReciveInternal(ref message);
             if (!CanProcessMessage(ref message, false)) return;
             ProcessMessage(ref message, false);
@@ -305,7 +305,7 @@ namespace Pririnia.WSUtils
             // checked. Example: ("Get", true) matches ".../GetUser" and skips it on send only.
             foreach (var (skipAction, skip) in skipActions)
             {
-                if (action.IndexOf(skipAction, StringComparison.OrdinalIgnoreCase) < 0)
+                if ((action?.IndexOf(skipAction, StringComparison.OrdinalIgnoreCase) ?? -1) < 0)
                     continue;
 
                 if (!skip.HasValue) return true;

@@ -1,3 +1,5 @@
+extern alias l4n;
+
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -189,6 +191,18 @@ namespace Installer.Tests
             var client = Plain().AddMessageInterceptor(new NamespaceSwitchMessageInterceptor("urn:local", "urn:remote"));
 
             Assert.Equal("ahoj!", Call<IRemoteEcho>(client, Plain()));
+        }
+
+        /// <summary>
+        /// A SOAP 1.1 reply carries no action.
+        /// </summary>
+        [Fact]
+        public void DebugLog_ClientReadsAReplyWithoutAction()
+        {
+            var log = l4n::log4net.LogManager.GetLogger(typeof(InterceptorRoundTripTests));
+            var client = new BasicHttpBinding().AddMessageInterceptor(new NamespaceSwitchMessageInterceptor("urn:local", "urn:remote", log));
+
+            Assert.Equal("ahoj!", Call<IRemoteEcho>(client, new BasicHttpBinding()));
         }
 
         [Fact]

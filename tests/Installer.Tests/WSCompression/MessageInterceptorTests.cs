@@ -75,6 +75,16 @@ namespace Installer.Tests
         }
 
         [Fact]
+        public void IgnoredActions_MessageWithoutActionIsProcessed()
+        {
+            var received = Message.CreateMessage(MessageVersion.Soap11, null, XmlReader.Create(new StringReader("<Echo xmlns=\"urn:remote\"/>")));
+
+            new IgnoringSwitch("echo", null).OnReceive(ref received);
+
+            Assert.Equal("urn:local", BodyNamespace(received));
+        }
+
+        [Fact]
         public void XmlChanger_ReplacesNamespaceBothWays()
         {
             const string local = "<a:Root xmlns:a=\"urn:local\"><a:Child /><Other xmlns=\"urn:local/sub\"><Leaf /></Other></a:Root>";

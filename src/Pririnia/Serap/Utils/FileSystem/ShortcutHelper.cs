@@ -31,8 +31,9 @@ namespace Pririnia.Serap.Utils.FileSystem
             Shell32.IShellDispatch4 shell = CreateShellComInterop();
 
             Shell32.Folder folder = shell.NameSpace(pathOnly);
-            Shell32.FolderItem folderItem = folder.ParseName(filenameOnly);
-            // When ParseName finds no item, the method returns an empty string and does not throw.
+            Shell32.FolderItem folderItem = folder?.ParseName(filenameOnly);
+            // When the shell finds no folder or ParseName no item, the method returns an empty
+            // string and does not throw.
             if (folderItem != null)
             {
                 Shell32.ShellLinkObject link = (Shell32.ShellLinkObject)folderItem.GetLink;
