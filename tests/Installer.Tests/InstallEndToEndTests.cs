@@ -85,7 +85,7 @@ namespace Installer.Tests
                     Assert.True(finish.Visible && finish.CanExecuteApp);
                     var progress = Field<ProgressPanel>(wizard, "_progressPanel");
                     Assert.Equal((100, 100), (progress.NetFrmProgress.Progress, progress.ProductProgress.Progress));
-                    finish.ShoudExecuteApp = false;
+                    finish.ShouldExecuteApp = false;
                     finish._btnNext.PerformClick();
                     Assert.False(wizard.Visible);
                 }

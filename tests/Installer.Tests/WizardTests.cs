@@ -145,7 +145,7 @@ namespace Installer.Tests
                     .SetValue(_wizard, Script("touch " + marker));
                 _wizard.Show();
                 Field<ProgressPanel>(_wizard, "_progressPanel").RaiseMoveNextEvent(this, EventArgs.Empty);
-                Finish.ShoudExecuteApp = ticked;
+                Finish.ShouldExecuteApp = ticked;
 
                 var boxes = Answer(DialogResult.No, () => Finish._btnNext.PerformClick());
 

@@ -10,7 +10,7 @@ namespace Installer.Executable
 {
     public class PackageController : IInstallPackageControler
     {
-        private readonly string _installPackgePath;
+        private readonly string _installPackagePath;
         private readonly IInstallSettings _installSettings;
 
         private readonly ILog _log = LogManager.GetLogger(typeof(PackageController));
@@ -18,13 +18,13 @@ namespace Installer.Executable
         public PackageController(IInstallSettings installSettings, string installPackagePath)
         {
             _installSettings = installSettings;
-            _installPackgePath = installPackagePath;
+            _installPackagePath = installPackagePath;
         }
 
         public void EnsureAnotherInstallIsNotRunning()
         {
             var processes =
-                Process.GetProcessesByName(Path.GetFileNameWithoutExtension(_installPackgePath));
+                Process.GetProcessesByName(Path.GetFileNameWithoutExtension(_installPackagePath));
 
             foreach (var process in processes)
             {
@@ -34,13 +34,13 @@ namespace Installer.Executable
 
         public int GetInstallPackageVersion()
         {
-            var ex = new ProcessExecute(_installPackgePath);
+            var ex = new ProcessExecute(_installPackagePath);
             var result = ex.Execute("v");
 
             if (result != 0)
             {
-                var exx = new Exception("Spuštění balíčku isntalace s parametrem 'v' vrátilo " + result);
-                throw new ErrorException("Balíček nebylo možné otevřít.", exx);
+                var e = new Exception("Spuštění balíčku isntalace s parametrem 'v' vrátilo " + result);
+                throw new ErrorException("Balíček nebylo možné otevřít.", e);
             }
 
             return int.Parse(ex.StandardOutput); //verze balickuu
@@ -49,7 +49,7 @@ namespace Installer.Executable
         public string RunPackageInstallation(string installPath)
         {
             installPath = CleanupInstallPath(installPath);
-            var ex = new ProcessExecute(_installPackgePath);
+            var ex = new ProcessExecute(_installPackagePath);
             var arguments = string.Format("i \"{0}\" \"{1}\" \"{2}\" \"{3}\" {4}",
                 EscapeArgument(_installSettings.InstanceName),
                 EscapeArgument(installPath),
@@ -122,8 +122,7 @@ namespace Installer.Executable
             {
                 var e = Console.OutputEncoding;
                 var converted = e.GetString(e.GetBytes(installPath));
-                var result = !string.Equals(installPath, converted);
-                return result;
+                return !string.Equals(installPath, converted);
             }
             catch (Exception)
             {

@@ -4,17 +4,17 @@ namespace Installer.Executable
 {
     public class ProcessExecute
     {
-        private readonly string application;
+        private readonly string _application;
         string _errout;
         string _stdout;
-        public ProcessExecute(string application) => this.application = application;
+        public ProcessExecute(string application) => _application = application;
 
         public string ErrorOutput => _errout;
         public string StandardOutput => _stdout;
 
         public int Execute(string args)
         {
-            System.Diagnostics.ProcessStartInfo info = new ProcessStartInfo(application, args);
+            System.Diagnostics.ProcessStartInfo info = new ProcessStartInfo(_application, args);
             info.UseShellExecute = false;
             info.ErrorDialog = false;
             info.RedirectStandardOutput = true;

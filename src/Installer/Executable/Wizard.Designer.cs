@@ -119,7 +119,7 @@ namespace Installer.Executable
 			this._finishPanel.Dock = System.Windows.Forms.DockStyle.Fill;
 			this._finishPanel.Location = new System.Drawing.Point(0, 0);
 			this._finishPanel.Name = "_finishPanel";
-			this._finishPanel.ShoudExecuteApp = true;
+			this._finishPanel.ShouldExecuteApp = true;
 			this._finishPanel.Size = new System.Drawing.Size(385, 315);
 			this._finishPanel.Success = false;
 			this._finishPanel.TabIndex = 0;

@@ -227,8 +227,8 @@ namespace Installer.Executable
 			_confirmationPanel.Product = productDisplayName;
 
 			// The runtime progress bar is shown only when the runtime is not installed yet.
-			var needInstallNet = new InstallServices(_settings, null).GetNETInstaller().IsNETInstalled();
-			_progressPanel.NetFrmProgress.Visible = !needInstallNet;
+			var netInstalled = new InstallServices(_settings, null).GetNETInstaller().IsNETInstalled();
+			_progressPanel.NetFrmProgress.Visible = !netInstalled;
 
 			ConfigureLogging();
 		}
@@ -239,7 +239,7 @@ namespace Installer.Executable
 			// No keeps the wizard open.
 			if (_finishPanel.Visible)
 			{
-				if (_finishPanel.Success && _finishPanel.ShoudExecuteApp && !string.IsNullOrEmpty(_installedApplicationExecutablePath))
+				if (_finishPanel.Success && _finishPanel.ShouldExecuteApp && !string.IsNullOrEmpty(_installedApplicationExecutablePath))
 				{
 					ExecuteApplication(_installedApplicationExecutablePath);
 				}
@@ -332,9 +332,8 @@ namespace Installer.Executable
 		{
 			// Short-circuits, so the existing-folder prompt appears only for a path that passed
 			// validation.
-			var valid = ValidatePath() &&
-						CheckPathExist();
-			return valid;
+			return ValidatePath() &&
+				   CheckPathExist();
 		}
 
 		private bool CheckPathExist()

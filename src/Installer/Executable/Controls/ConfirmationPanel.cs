@@ -10,7 +10,7 @@ namespace Installer.Executable.Controls
         /// <summary>
         /// The {0} slot takes the product name; a null name formats as an empty string.
         /// </summary>
-        private const string _introductionMssg = "Průvodce instalací je nyní připraven nainstalovat produkt {0} na Váš počítač.";
+        private const string _introductionMsg = "Průvodce instalací je nyní připraven nainstalovat produkt {0} na Váš počítač.";
 
         private string _product;
 
@@ -28,7 +28,7 @@ namespace Installer.Executable.Controls
             InitializeComponent();
             _btnNext.Text = "Instalovat";
             // Product is still null here, so the sentence shows no name until Product is assigned.
-            _lblIntroduction.Text = string.Format(_introductionMssg, Product);
+            _lblIntroduction.Text = string.Format(_introductionMsg, Product);
         }
 
         public WizardModel Model { get; set; }
@@ -45,7 +45,7 @@ namespace Installer.Executable.Controls
             set
             {
                 _product = value;
-                _lblIntroduction.Text = string.Format(_introductionMssg, _product);
+                _lblIntroduction.Text = string.Format(_introductionMsg, _product);
             }
         }
 

@@ -14,7 +14,7 @@ namespace Installer.Executable.Controls
             _btnBack.Visible = false;
         }
 
-        public bool ShoudExecuteApp 
+        public bool ShouldExecuteApp 
         { 
             get { return _cbxExecute.Checked; }
             set { _cbxExecute.Checked = value; }
@@ -26,7 +26,7 @@ namespace Installer.Executable.Controls
             set
             {
                 _cbxExecute.Visible = value;
-                // Hiding the option also unchecks it, so ShoudExecuteApp reads false whenever
+                // Hiding the option also unchecks it, so ShouldExecuteApp reads false whenever
                 // launching is not offered.
                 if (!value)
                     _cbxExecute.Checked = false;

@@ -41,8 +41,7 @@ namespace Installer.Executable.Utilities
          if (finishedCallback == null)
             throw new ArgumentNullException("finishedCallback");
 
-         Uri httpSite = uri;
-         var request = (HttpWebRequest)HttpWebRequest.Create(httpSite);
+         var request = (HttpWebRequest)HttpWebRequest.Create(uri);
 
          var rs = new RequestState
          {
@@ -54,7 +53,7 @@ namespace Installer.Executable.Utilities
 
          // The request state travels as the async state and carries everything later callbacks
          // need.
-         IAsyncResult fooRes = request.BeginGetResponse(RespCallback, rs);
+         request.BeginGetResponse(RespCallback, rs);
       }
 
       private class RequestState
@@ -86,11 +85,8 @@ namespace Installer.Executable.Utilities
             var responseStream = myRequestState.Response.GetResponseStream();
             myRequestState.ResponseStream = responseStream;
 
-             // calculate the total length given by the HTTP Content-Length header
-            Int64 bytesTotal = myRequestState.Response.ContentLength;
-
             // begin reading from the HTTP response stream
-            IAsyncResult fooRes = responseStream.BeginRead(myRequestState.ReadBuffer, 0, myRequestState.BufferSize, ReadCallBack, myRequestState);
+            responseStream.BeginRead(myRequestState.ReadBuffer, 0, myRequestState.BufferSize, ReadCallBack, myRequestState);
          }
          catch (WebException e)
          {
@@ -116,7 +112,7 @@ namespace Installer.Executable.Utilities
                myRequestState.ProgressCallback(myRequestState.WriteStream.Position, myRequestState.Response.ContentLength);
 
                // then continue reading the stream asynchronously
-               IAsyncResult fooRes = responseStream.BeginRead(myRequestState.ReadBuffer, 0, myRequestState.BufferSize, ReadCallBack, myRequestState);
+               responseStream.BeginRead(myRequestState.ReadBuffer, 0, myRequestState.BufferSize, ReadCallBack, myRequestState);
             }
             else
             {
