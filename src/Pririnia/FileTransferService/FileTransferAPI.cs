@@ -21,12 +21,12 @@ namespace Pririnia.FileTransferService
 
         public override int Read(byte[] buffer, int offset, int count)
         {
-            var bytesReadGeneric = base.Read(buffer, offset, count);
-            bytesRead += bytesReadGeneric;
+            var bytesReadNow = base.Read(buffer, offset, count);
+            bytesRead += bytesReadNow;
 
             ReadBytesCountChanged?.Invoke(bytesRead);
 
-            return bytesReadGeneric;
+            return bytesReadNow;
         }
 
         public override int ReadByte()

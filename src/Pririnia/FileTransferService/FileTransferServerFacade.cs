@@ -140,8 +140,7 @@ namespace Pririnia.FileTransferService
 
         public Stream DownloadImmediate(string remoteFilePath)
         {
-            var fileStream = ServiceClient.GetFileStream(remoteFilePath);
-            return fileStream;
+            return ServiceClient.GetFileStream(remoteFilePath);
         }
 
         /// <summary>
@@ -177,8 +176,7 @@ namespace Pririnia.FileTransferService
                 infoFromServer = ServiceClient.GetIreSyncFileInfo(fileTransferPath);
                 filesSize = ServiceClient.GetFileSize(fileTransferPath);
 
-                var localPath = fullDownloadPath;
-                FileUtils.WriteStreamToFile(ServiceClient.GetFileStream(fileTransferPath), localPath, bytesDownloaded => OnProgressChanged(
+                FileUtils.WriteStreamToFile(ServiceClient.GetFileStream(fileTransferPath), fullDownloadPath, bytesDownloaded => OnProgressChanged(
                     new ProgressChangeEventArgs(bytesDownloaded, filesSize)));
 
             }

@@ -374,8 +374,8 @@ namespace Pririnia.WSUtils
                 var newNamespace = XNamespace.Get(ReplaceAttributeValue(attribute, oldNamespaceValue, newNamespaceValue, debugLog));
                 // ToList selects every matching descendant before any of them is renamed.
                 var sameNamespaceDescendants = element.Descendants().Where(x => x.Name.NamespaceName == oldValue).ToList();
-                foreach (var element2 in sameNamespaceDescendants)
-                    element2.Name = newNamespace.GetName(element2.Name.LocalName);
+                foreach (var descendant in sameNamespaceDescendants)
+                    descendant.Name = newNamespace.GetName(descendant.Name.LocalName);
             }
         }
     }

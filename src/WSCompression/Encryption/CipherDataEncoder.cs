@@ -94,15 +94,15 @@ namespace WSCompression.Encryption
             {
                 using (var reader = new CipherDataEncoderBinaryReader(ms))
                 {
-                    var i1 = reader.ReadInt32();
-                    if (i1 < 0)
+                    var index = reader.ReadInt32();
+                    if (index < 0)
                         throw new FormatException("Invalid key pos");
 
                     var dataLen = reader.ReadInt32();
                     if (dataLen < 0)
                         throw new FormatException("Invalid data len");
 
-                    var data1 = reader.ReadBytes(i1 - 1);
+                    var data1 = reader.ReadBytes(index - 1);
 
                     var keyLen = reader.ReadInt32();
                     if (keyLen < 0)
@@ -120,7 +120,7 @@ namespace WSCompression.Encryption
                     if (iv.Length != ivLen)
                         throw new FormatException("Invalid iv");
 
-                    var data2 = reader.ReadBytes(dataLen - i1 + 1);
+                    var data2 = reader.ReadBytes(dataLen - index + 1);
                     if (data1.Length + data2.Length != dataLen)
                         throw new FormatException("Incorrect data");
 

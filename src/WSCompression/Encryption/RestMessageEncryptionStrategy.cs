@@ -90,8 +90,8 @@ namespace WSCompression.Encryption
             byte[] rawMessage;
             using (var ms = new MemoryStream())
             {
-                var encodingEncodingBindingElement = CreateMessageEncoding();
-                encodingEncodingBindingElement.CreateMessageEncoderFactory().Encoder.WriteMessage(newMessage, ms);
+                var encodingBindingElement = CreateMessageEncoding();
+                encodingBindingElement.CreateMessageEncoderFactory().Encoder.WriteMessage(newMessage, ms);
                 rawMessage = ms.ToArray();
             }
             
@@ -154,10 +154,10 @@ namespace WSCompression.Encryption
                 string newMessageBody;
                 using (var stream = new MemoryStream(messageBody))
                 {
-                    var encodingEncodingBindingElement = CreateMessageEncoding();
-                    var messageFactory = encodingEncodingBindingElement.CreateMessageEncoderFactory();
-                    var message2 = messageFactory.Encoder.ReadMessage(stream, int.MaxValue, mediaType);
-                    newMessageBody = message2.GetReaderAtBodyContents().ReadOuterXml();
+                    var encodingBindingElement = CreateMessageEncoding();
+                    var messageFactory = encodingBindingElement.CreateMessageEncoderFactory();
+                    var decodedMessage = messageFactory.Encoder.ReadMessage(stream, int.MaxValue, mediaType);
+                    newMessageBody = decodedMessage.GetReaderAtBodyContents().ReadOuterXml();
                 }
 
             var newMessage = PrepareNewMessage(message, newMessageBody, m => { });
@@ -175,7 +175,7 @@ namespace WSCompression.Encryption
                 ReaderQuotas =
                 {
                     MaxDepth = 32,
-                    MaxStringContentLength = 2147483647,
+                    MaxStringContentLength = int.MaxValue,
                     MaxArrayLength = 16384,
                     MaxBytesPerRead = 4096,
                     MaxNameTableCharCount = 16384
